@@ -62,6 +62,7 @@ namespace AutoUpgradeLib
             this.button_NoUpdate.Name = "button_NoUpdate";
             this.button_NoUpdate.TabStop = false;
             this.button_NoUpdate.UseVisualStyleBackColor = false;
+            this.button_NoUpdate.Click += new System.EventHandler(this.ButtonRemindLaterClick);
             this.button_NoUpdate.Click += new System.EventHandler(this.button_NoUpdate_Click);
             this.button_NoUpdate.MouseDown += new System.Windows.Forms.MouseEventHandler(this.button_NoUpdate_MouseDown);
             this.button_NoUpdate.MouseEnter += new System.EventHandler(this.button_NoUpdate_MouseEnter);
