@@ -29,7 +29,7 @@ namespace GaltaRia
             new double[] {2.041369, -0.5649464, -0.3446944 },
             new double[] {-0.9692660,  1.8760108,  0.0415560 },
             new double[] {0.0134474, -0.1183897,  1.0154096 }};
-        static double[][] RGBtoXYZ_AdobeRGB = new double[][] {
+        internal static double[][] RGBtoXYZ_AdobeRGB = new double[][] {
             new double[] {0.5767309,  0.1855540,  0.1881852},
             new double[] {0.2973769,  0.6273491,  0.0752741},
             new double[] {0.0270343,  0.0706872,  0.9911085} };
@@ -38,7 +38,7 @@ namespace GaltaRia
             new double[] {-0.829488970, 1.762664060, 0.023624686},
             new double[] {0.035845830, -0.076172389, 0.956884524} };
 
-        static double[][] RGBtoXYZ_P3D65 = new double[][] {
+        internal static double[][] RGBtoXYZ_P3D65 = new double[][] {
             new double[] { 0.486570949, 0.265667693, 0.198217285},
             new double[] { 0.228974564, 0.691738522, 0.079286914},
             new double[] { 0.000000000, 0.045113382, 1.043944369} };
@@ -47,7 +47,7 @@ namespace GaltaRia
             new double[] {-0.969266 , 1.8760108 , 0.0415560 },
             new double[] {0.0556434 ,-0.2040259 , 1.0572252 } };
 
-        static double[][] RGBtoXYZ_sRGB = new double[][] {
+        internal static double[][] RGBtoXYZ_sRGB = new double[][] {
             new double[] {0.4124564 , 0.3575761 , 0.1804375 },
             new double[] {0.2126729 , 0.7151522 , 0.0721750 },
             new double[] {0.0193339 , 0.1191920 , 0.9503041 } };

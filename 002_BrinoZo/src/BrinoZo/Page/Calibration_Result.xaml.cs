@@ -5,8 +5,8 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
-using Color_Calibrator;
-using static Color_Calibrator.MainWindow;
+using BrinoZo;
+using static BrinoZo.MainWindow;
 
 namespace BrinoZo.Page
 {
@@ -39,22 +39,22 @@ namespace BrinoZo.Page
 
             // The language table is merged before any text is set, so resource lookups on this
             // page resolve.
-            this.Resources.MergedDictionaries.Add(BrinoZo.GaltaRia.Alririo_Multi_Language.Get_Language_Table());
+            this.Resources.MergedDictionaries.Add(GaltaRia.Alririo_Multi_Language.Get_Language_Table());
 
 
-            this.TextBlock_Before_Brightness_value.Text = BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Target_Brightness.ToString();
+            this.TextBlock_Before_Brightness_value.Text = GaltaRia.ConceptD_Support_Monitor_List.Target_Brightness.ToString();
 
-            this.TextBlock_Before_Gamma_value.Text = BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Target_Gamma.ToString();                     
+            this.TextBlock_Before_Gamma_value.Text = GaltaRia.ConceptD_Support_Monitor_List.Target_Gamma.ToString();                     
             // There is no measured average Delta E before calibration, so a placeholder is shown.
             this.TextBlock_Before_DeltaE_avg.Text = "--";
 
-            BrinoZo.GaltaRia.CIE_xy xy_ColorTemp;
+            GaltaRia.CIE_xy xy_ColorTemp;
             double Gamut_Coverage = 100;
 
            
             // Only 5500, 6500 and 7500 K have a white point here. Any other target falls back to
             // the 6500 K point and label.
-            if (BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Target_Color_Temp == 5500)
+            if (GaltaRia.ConceptD_Support_Monitor_List.Target_Color_Temp == 5500)
             {
                 this.TextBlock_Before_Color_Tempature_value.Text = "5500 K";
 
@@ -62,21 +62,21 @@ namespace BrinoZo.Page
 
                 // This white point is passed into the coverage calculation below, so it must match
                 // the point drawn on the chart.
-                xy_ColorTemp = new BrinoZo.GaltaRia.CIE_xy(0.332f, 0.341f);
+                xy_ColorTemp = new GaltaRia.CIE_xy(0.332f, 0.341f);
             }
-            else if (BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Target_Color_Temp == 6500)
+            else if (GaltaRia.ConceptD_Support_Monitor_List.Target_Color_Temp == 6500)
             {
                 this.TextBlock_Before_Color_Tempature_value.Text = "6500 K";
                 DrawCircle(0.3127f, 0.329f, 255, 0, 0, this.Canvas_CIE_xy);
 
-                xy_ColorTemp = new BrinoZo.GaltaRia.CIE_xy(0.3127f, 0.329f);
+                xy_ColorTemp = new GaltaRia.CIE_xy(0.3127f, 0.329f);
             }
-            else if (BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Target_Color_Temp == 7500)
+            else if (GaltaRia.ConceptD_Support_Monitor_List.Target_Color_Temp == 7500)
             {
                 this.TextBlock_Before_Color_Tempature_value.Text = "7500 K";
                 DrawCircle(0.300f, 0.310f, 255, 0, 0, this.Canvas_CIE_xy);
 
-                xy_ColorTemp = new BrinoZo.GaltaRia.CIE_xy(0.300f, 0.310f);
+                xy_ColorTemp = new GaltaRia.CIE_xy(0.300f, 0.310f);
 
             }
             else
@@ -84,7 +84,7 @@ namespace BrinoZo.Page
                 this.TextBlock_Before_Color_Tempature_value.Text = "6500 K";
                 DrawCircle(0.3127f, 0.329f, 255, 0, 0, this.Canvas_CIE_xy);
 
-                xy_ColorTemp = new BrinoZo.GaltaRia.CIE_xy(0.3127f, 0.329f);
+                xy_ColorTemp = new GaltaRia.CIE_xy(0.3127f, 0.329f);
 
             }
 
@@ -92,7 +92,7 @@ namespace BrinoZo.Page
 
             // Calibrated primaries in R, G, B order, the same order as the spec triangle passed
             // alongside them.
-            BrinoZo.GaltaRia.CIE_xy[] PanelLimit = new BrinoZo.GaltaRia.CIE_xy[]
+            GaltaRia.CIE_xy[] PanelLimit = new GaltaRia.CIE_xy[]
             {
                 new GaltaRia.CIE_xy(GaltaRia.ConceptD_Support_Monitor_List.Calibrated_ColorGamut_CIExy.Rxy.x, GaltaRia.ConceptD_Support_Monitor_List.Calibrated_ColorGamut_CIExy.Rxy.y),
                 new GaltaRia.CIE_xy(GaltaRia.ConceptD_Support_Monitor_List.Calibrated_ColorGamut_CIExy.Gxy.x, GaltaRia.ConceptD_Support_Monitor_List.Calibrated_ColorGamut_CIExy.Gxy.y),
@@ -104,54 +104,54 @@ namespace BrinoZo.Page
             if (panel_type == 0)
             {
                 DrawLine(GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Rxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Rxy.y, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Gxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Gxy.y, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Bxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Bxy.y, 255, 0, 0, Spec_Thickness, this.Canvas_CIE_xy);
-                Gamut_Coverage = BrinoZo.GaltaRia.Alririo_ColorGamut_Calculation.Calculate_Gamut_Coverage(new BrinoZo.GaltaRia.CIE_xy[] { new BrinoZo.GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Rxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Rxy.y), new BrinoZo.GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Gxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Gxy.y), new BrinoZo.GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Bxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Bxy.y) }, PanelLimit, xy_ColorTemp);
+                Gamut_Coverage = GaltaRia.Alririo_ColorGamut_Calculation.Calculate_Gamut_Coverage(new GaltaRia.CIE_xy[] { new GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Rxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Rxy.y), new GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Gxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Gxy.y), new GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Bxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Bxy.y) }, PanelLimit, xy_ColorTemp);
                 // Coverage is rounded to a whole percent with halves going up, e.g. 98.5 → 99.
                 this.label_Gamut_Coverage.Content = Math.Round(Gamut_Coverage, 0, MidpointRounding.AwayFromZero).ToString() + "% sRGB";
             }
             else if (panel_type == 1)
             {
                 DrawLine(GaltaRia.Alririo_Color_Spec.ColorGamut_AdobeRGB.Rxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_AdobeRGB.Rxy.y, GaltaRia.Alririo_Color_Spec.ColorGamut_AdobeRGB.Gxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_AdobeRGB.Gxy.y, GaltaRia.Alririo_Color_Spec.ColorGamut_AdobeRGB.Bxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_AdobeRGB.Bxy.y, 255, 0, 0, Spec_Thickness, this.Canvas_CIE_xy);
-                Gamut_Coverage = BrinoZo.GaltaRia.Alririo_ColorGamut_Calculation.Calculate_Gamut_Coverage(new BrinoZo.GaltaRia.CIE_xy[] { new BrinoZo.GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_AdobeRGB.Rxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_AdobeRGB.Rxy.y), new BrinoZo.GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_AdobeRGB.Gxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_AdobeRGB.Gxy.y), new BrinoZo.GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_AdobeRGB.Bxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_AdobeRGB.Bxy.y) }, PanelLimit, xy_ColorTemp);
+                Gamut_Coverage = GaltaRia.Alririo_ColorGamut_Calculation.Calculate_Gamut_Coverage(new GaltaRia.CIE_xy[] { new GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_AdobeRGB.Rxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_AdobeRGB.Rxy.y), new GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_AdobeRGB.Gxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_AdobeRGB.Gxy.y), new GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_AdobeRGB.Bxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_AdobeRGB.Bxy.y) }, PanelLimit, xy_ColorTemp);
                 this.label_Gamut_Coverage.Content = Math.Round(Gamut_Coverage, 0, MidpointRounding.AwayFromZero).ToString() + "% AdobeRGB";
             }
             else if (panel_type == 2)
             {
                 DrawLine(GaltaRia.Alririo_Color_Spec.ColorGamut_DCI_P3.Rxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_DCI_P3.Rxy.y, GaltaRia.Alririo_Color_Spec.ColorGamut_DCI_P3.Gxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_DCI_P3.Gxy.y, GaltaRia.Alririo_Color_Spec.ColorGamut_DCI_P3.Bxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_DCI_P3.Bxy.y, 255, 0, 0, Spec_Thickness, this.Canvas_CIE_xy);
-                Gamut_Coverage = BrinoZo.GaltaRia.Alririo_ColorGamut_Calculation.Calculate_Gamut_Coverage(new BrinoZo.GaltaRia.CIE_xy[] { new BrinoZo.GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_DCI_P3.Rxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_DCI_P3.Rxy.y), new BrinoZo.GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_DCI_P3.Gxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_DCI_P3.Gxy.y), new BrinoZo.GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_DCI_P3.Bxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_DCI_P3.Bxy.y) }, PanelLimit, xy_ColorTemp);
+                Gamut_Coverage = GaltaRia.Alririo_ColorGamut_Calculation.Calculate_Gamut_Coverage(new GaltaRia.CIE_xy[] { new GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_DCI_P3.Rxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_DCI_P3.Rxy.y), new GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_DCI_P3.Gxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_DCI_P3.Gxy.y), new GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_DCI_P3.Bxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_DCI_P3.Bxy.y) }, PanelLimit, xy_ColorTemp);
                 this.label_Gamut_Coverage.Content = Math.Round(Gamut_Coverage, 0, MidpointRounding.AwayFromZero).ToString() + "% DCI-P3";
             }
             else
             {
                 DrawLine(GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Rxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Rxy.y, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Gxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Gxy.y, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Bxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Bxy.y, 255, 0, 0, Spec_Thickness, this.Canvas_CIE_xy);
-                Gamut_Coverage = BrinoZo.GaltaRia.Alririo_ColorGamut_Calculation.Calculate_Gamut_Coverage(new BrinoZo.GaltaRia.CIE_xy[] { new BrinoZo.GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Rxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Rxy.y), new BrinoZo.GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Gxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Gxy.y), new BrinoZo.GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Bxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Bxy.y) }, PanelLimit, xy_ColorTemp);
+                Gamut_Coverage = GaltaRia.Alririo_ColorGamut_Calculation.Calculate_Gamut_Coverage(new GaltaRia.CIE_xy[] { new GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Rxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Rxy.y), new GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Gxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Gxy.y), new GaltaRia.CIE_xy(GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Bxy.x, GaltaRia.Alririo_Color_Spec.ColorGamut_sRGB.Bxy.y) }, PanelLimit, xy_ColorTemp);
                 this.label_Gamut_Coverage.Content = Math.Round(Gamut_Coverage, 0, MidpointRounding.AwayFromZero).ToString() + "% sRGB";
             }
 
             // After 
-            this.TextBlock_After_Brightness_value.Text = BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Calibrated_Brightness.ToString();
-            this.TextBlock_After_Gamma_value.Text = BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Calibrated_Gamma_Ratio.ToString();
+            this.TextBlock_After_Brightness_value.Text = GaltaRia.ConceptD_Support_Monitor_List.Calibrated_Brightness.ToString();
+            this.TextBlock_After_Gamma_value.Text = GaltaRia.ConceptD_Support_Monitor_List.Calibrated_Gamma_Ratio.ToString();
             // The calibrated temperature is truncated, not rounded, before display, e.g. 6499.9 →
             // 6499K.
-            this.TextBlock_After_Color_Tempature_value.Text = Convert.ToString((int)BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Calibrated_Color_Temp_K) + "K";
-            this.TextBlock_After_DeltaE_avg.Text = Convert.ToString(Math.Round(BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Calibrated_DeltaE, 2));
+            this.TextBlock_After_Color_Tempature_value.Text = Convert.ToString((int)GaltaRia.ConceptD_Support_Monitor_List.Calibrated_Color_Temp_K) + "K";
+            this.TextBlock_After_DeltaE_avg.Text = Convert.ToString(Math.Round(GaltaRia.ConceptD_Support_Monitor_List.Calibrated_DeltaE, 2));
 
             // Calibrated marks are drawn after the target ones, so they sit on top where they
             // overlap.
-            DrawCircle(BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Calibrated_Color_Temp_x, BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Calibrated_Color_Temp_y, Draw_Color_R_cal, Draw_Color_G_cal, Draw_Color_B_cal, this.Canvas_CIE_xy);
+            DrawCircle(GaltaRia.ConceptD_Support_Monitor_List.Calibrated_Color_Temp_x, GaltaRia.ConceptD_Support_Monitor_List.Calibrated_Color_Temp_y, Draw_Color_R_cal, Draw_Color_G_cal, Draw_Color_B_cal, this.Canvas_CIE_xy);
 
-            DrawLine(BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Calibrated_ColorGamut_CIExy.Rxy.x, BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Calibrated_ColorGamut_CIExy.Rxy.y, BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Calibrated_ColorGamut_CIExy.Gxy.x, BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Calibrated_ColorGamut_CIExy.Gxy.y, BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Calibrated_ColorGamut_CIExy.Bxy.x, BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Calibrated_ColorGamut_CIExy.Bxy.y, Draw_Color_R_cal, Draw_Color_G_cal, Draw_Color_B_cal, Calibrated_Thickness, this.Canvas_CIE_xy);
+            DrawLine(GaltaRia.ConceptD_Support_Monitor_List.Calibrated_ColorGamut_CIExy.Rxy.x, GaltaRia.ConceptD_Support_Monitor_List.Calibrated_ColorGamut_CIExy.Rxy.y, GaltaRia.ConceptD_Support_Monitor_List.Calibrated_ColorGamut_CIExy.Gxy.x, GaltaRia.ConceptD_Support_Monitor_List.Calibrated_ColorGamut_CIExy.Gxy.y, GaltaRia.ConceptD_Support_Monitor_List.Calibrated_ColorGamut_CIExy.Bxy.x, GaltaRia.ConceptD_Support_Monitor_List.Calibrated_ColorGamut_CIExy.Bxy.y, Draw_Color_R_cal, Draw_Color_G_cal, Draw_Color_B_cal, Calibrated_Thickness, this.Canvas_CIE_xy);
 
             // The Delta E row is shown only for a 6500 K, gamma 2.2 target on panel types 0 or 1.
             // The gamma test is an exact double comparison.
-            if ((BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Target_Color_Temp == 6500)
+            if ((GaltaRia.ConceptD_Support_Monitor_List.Target_Color_Temp == 6500)
                 && (panel_type == 0)
-                && (BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Target_Gamma == 2.2))
+                && (GaltaRia.ConceptD_Support_Monitor_List.Target_Gamma == 2.2))
             {
                 this.Grid_DeltaE_Data.Visibility = System.Windows.Visibility.Visible;
             }
-            else if ((BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Target_Color_Temp == 6500)
+            else if ((GaltaRia.ConceptD_Support_Monitor_List.Target_Color_Temp == 6500)
                  && (panel_type == 1)
-                 && (BrinoZo.GaltaRia.ConceptD_Support_Monitor_List.Target_Gamma == 2.2))
+                 && (GaltaRia.ConceptD_Support_Monitor_List.Target_Gamma == 2.2))
             {
                 this.Grid_DeltaE_Data.Visibility = System.Windows.Visibility.Visible;
             }

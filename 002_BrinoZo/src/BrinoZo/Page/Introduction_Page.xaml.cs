@@ -17,10 +17,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Media;
 using RalsaLin.Xrite_API;
-using ClassLibrary_RGB2Lab;
-using RalsaLin.Color_Tool;
-using RalsaLin.Page;
-using RalsaLin.My_Dialog;
 using GaltaRia;
 
 namespace BrinoZo.Page

@@ -8,9 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Media;
 using RalsaLin.Xrite_API;
-using RalsaLin.Color_Tool;
-using RalsaLin.Page;
-using RalsaLin.My_Dialog;
 using BrinoZo.Page;
 using GaltaRia;
 
