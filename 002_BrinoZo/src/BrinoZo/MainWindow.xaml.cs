@@ -49,6 +49,7 @@ namespace BrinoZo
             // The task is not awaited, so the constructor goes on at once. Gamma restore runs on a
             // thread-pool thread while the version check starts.
             FireAndWait_Restore_Windows_Gamma();
+            FireAndWait_ShowWarning();
             var deltaTime = DateTime.Now - t1;
             string strSecondTime = deltaTime.TotalMilliseconds.ToString();
             Background_Version_Detect();
