@@ -37,15 +37,16 @@ namespace AutoUpgradeLib
         /// <summary>Raised whenever the update or download dialog closes.</summary>
         public static event EventHandler UpdateFormCloseChanged;
 
-        /// <summary>True while a Windows Forms message loop runs on this thread.</summary>
-        public static bool IsWinFormsApplication
-        {
-            get { return Application.MessageLoop; }
-        }
+        /// <summary>
+        /// Whether the host ran a Windows Forms message loop when it called Start(url); the
+        /// update dialogs' own modal loops don't count.
+        /// </summary>
+        public static bool IsWinFormsApplication { get; private set; }
 
         public static void Start(string appCast)
         {
             _appCastURL = appCast;
+            IsWinFormsApplication = Application.MessageLoop;
             Start();
         }
 
