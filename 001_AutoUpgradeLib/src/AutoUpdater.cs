@@ -31,7 +31,10 @@ namespace AutoUpgradeLib
         public static int RemindLaterAt = 2;
         public static bool SetbackgroundUpdate;
 
-        /// <summary>Raised when a query of the feed has ended, before any dialog is shown.</summary>
+        /// <summary>
+        /// Raised when a query of the feed has ended, before the update dialog is shown; a skipped
+        /// version or a reminder not yet due raises nothing.
+        /// </summary>
         public static event EventHandler ServerStateChanged;
 
         /// <summary>Raised whenever the update or download dialog closes.</summary>
@@ -122,13 +125,7 @@ namespace AutoUpgradeLib
 
         private static void QueryEnded()
         {
-            ServerStateChanged?.Invoke(null, EventArgs.Empty);
-            if (!IsWithNewversion())
-            {
-                return;
-            }
-
-            using (RegistryKey updateKey = Registry.CurrentUser.OpenSubKey(RegistryLocation))
+            using (RegistryKey updateKey = IsWithNewversion() ? Registry.CurrentUser.OpenSubKey(RegistryLocation) : null)
             {
                 if (updateKey != null)
                 {
@@ -150,6 +147,12 @@ namespace AutoUpgradeLib
                         return;
                     }
                 }
+            }
+
+            ServerStateChanged?.Invoke(null, EventArgs.Empty);
+            if (!IsWithNewversion())
+            {
+                return;
             }
 
             var updateForm = new UpdateForm();

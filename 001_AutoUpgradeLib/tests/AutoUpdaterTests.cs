@@ -46,8 +46,9 @@ namespace AutoUpgradeLib.Tests
             return form.Controls[name];
         }
 
+        // Start shows the update dialog modally, so a test that reaches it would not return.
         [Fact]
-        public void NewerFeedRaisesServerStateChangedAndSkippedVersionShowsNoDialog()
+        public void NewerFeedIsNewButASkippedVersionRaisesNothingAndShowsNoDialog()
         {
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Key))
             {
@@ -55,7 +56,7 @@ namespace AutoUpgradeLib.Tests
                 key.SetValue("skip", 1);
             }
 
-            Assert.True(StartWithFeed("2.1.0.0"));
+            Assert.False(StartWithFeed("2.1.0.0"));
             Assert.True(AutoUpdater.IsWithNewversion());
             Assert.Equal("file:///tmp/setup.msi", AutoUpdater.DownloadURL);
             Assert.Equal("", AutoUpdater.ChangeLogURL);
@@ -101,7 +102,7 @@ namespace AutoUpgradeLib.Tests
                 Assert.Equal(1, key.GetValue("skip"));
                 Assert.Equal("1.2.3.4", key.GetValue("SWversion"));
             }
-            Assert.True(StartWithFeed("2.1.0.0"));
+            Assert.False(StartWithFeed("2.1.0.0"));
         }
 
         [Fact]
@@ -119,7 +120,7 @@ namespace AutoUpgradeLib.Tests
                     CultureInfo.CreateSpecificCulture("en-US"));
                 Assert.True(remindLater > DateTime.Now.AddDays(1));
             }
-            Assert.True(StartWithFeed("2.1.0.0"));
+            Assert.False(StartWithFeed("2.1.0.0"));
         }
 
         [Fact]

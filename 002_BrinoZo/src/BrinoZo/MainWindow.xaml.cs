@@ -278,12 +278,12 @@ namespace BrinoZo
             // Stops the background version query before leaving the main page, as every navigation
             // here does.
             AutoUpdater.Cancel_QueryServer_backgroundwoker();
-            if (Frame_main_page.Visibility == Visibility.Visible)
+            if (Frame_main_page.Visibility == Visibility.Visible && Frame_main_page.NavigationService.Content != null)
             {
                 // Records the page being left so Settings can go back to it. For example, a page
                 // of type Basic_Calibration_Setting gives "Basic_Calibration_Setting.xaml", which
                 // relies on the class name matching the XAML file name. An empty string means the
-                // main page was showing.
+                // main page was showing, also behind the warning's visible but empty frame.
                 CurrPageString = Frame_main_page.NavigationService.Content.GetType().Name.ToString() + ".xaml";
             }
             else
@@ -379,10 +379,13 @@ namespace BrinoZo
 
         private void Button_Warning_OK_Click(object sender, RoutedEventArgs e)
         {
-            // Hides both the warning and the frame and resets the frame opacity to 1. Then it
-            // saves the checkbox state, which ShowWarning reads on the next start.
+            // Hides the warning, and the frame when it holds no page, and resets the frame opacity
+            // to 1. Then it saves the checkbox state, which ShowWarning reads on the next start.
             Grid_Warning_Message.Visibility = Visibility.Hidden;
-            Frame_main_page.Visibility = Visibility.Hidden;
+            if (Frame_main_page.Content == null)
+            {
+                Frame_main_page.Visibility = Visibility.Hidden;
+            }
             Frame_main_page.Opacity = 1;
             if (CheckBox_DisableWarning.IsChecked == true)
             {

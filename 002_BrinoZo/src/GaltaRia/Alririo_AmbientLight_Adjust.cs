@@ -350,6 +350,7 @@ namespace GaltaRia
 
                 i1d3SDK.Alririo_i1d3Handle = IntPtr.Zero;
                 i1d3SDK.i1d3Destroy();
+                i1d3SDK.IsOpen_i1D3 = false;
                 IsGetALSData = false;
                 return true;
             }
