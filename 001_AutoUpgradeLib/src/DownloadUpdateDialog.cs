@@ -29,8 +29,10 @@ namespace AutoUpgradeLib
             InitializeComponent(); //자동생성된 코드
             if (BackgroundImage != null)
             {
-                var bmp = new Bitmap(BackgroundImage, new Size(Width, Height));
-                Region = BitmapToRegion.getRegionFast(bmp, Color.Black, 0);
+                using (var bmp = new Bitmap(BackgroundImage, new Size(Width, Height)))
+                {
+                    Region = BitmapToRegion.getRegionFast(bmp, Color.Black, 0);
+                }
             }
             this._downloadURL = downloadURL;
             app_update_version = Regex.Replace(updated_version, "[^0-9]" , "");
@@ -49,7 +51,8 @@ namespace AutoUpgradeLib
             Marshal.Copy(fontData, 0, data, (int)stream.Length);
             AlririoFont.AddMemoryFont(data, (int)stream.Length);
             stream.Close();
-            Marshal.FreeCoTaskMem(data);
+            // The collection reads the font from this memory for as long as it lives.
+            Disposed += (sender, e) => { AlririoFont.Dispose(); Marshal.FreeCoTaskMem(data); };
 
             labelInformation.Font = new System.Drawing.Font(AlririoFont.Families[0], 13.5f);
             labelInformation.UseCompatibleTextRendering = true;
@@ -76,7 +79,7 @@ namespace AutoUpgradeLib
 
         private void OnDownloadComplete(object sender, AsyncCompletedEventArgs e)
         {
-            if (!e.Cancelled)
+            if (!e.Cancelled && e.Error == null)
             {
                 //설치파일이 있는 경로까지 저장시켜주고
                 var updateProcess = new ProcessStartInfo()
@@ -172,7 +175,6 @@ namespace AutoUpgradeLib
         private void button_close_Click(object sender, EventArgs e)
         {
             labelInformation.UseCompatibleTextRendering = false;
-            AutoUpdater.CloseUpdateForm_EventTrigger();
             Close();
         }
 

@@ -58,10 +58,11 @@ namespace AutoUpgradeLib
                     // The mask is scaled to the form's current size so the region lines up with
                     // the window. This must run after InitializeComponent has set the size and
                     // BackgroundImage.
-                    Bitmap TransparencyMask = new Bitmap(this.BackgroundImage,
-                                                         new Size(this.Width, this.Height));
-
-                    this.Region = BitmapToRegion.getRegionFast(TransparencyMask, Color.Black, 0x01);
+                    using (Bitmap TransparencyMask = new Bitmap(this.BackgroundImage,
+                                                                new Size(this.Width, this.Height)))
+                    {
+                        this.Region = BitmapToRegion.getRegionFast(TransparencyMask, Color.Black, 0x01);
+                    }
 
                 }
                 ComponentResourceManager resources = new ComponentResourceManager(typeof(UpdateForm));
@@ -113,8 +114,9 @@ namespace AutoUpgradeLib
 
             fontStream.Close();
 
-            // free up the unsafe memory
-            System.Runtime.InteropServices.Marshal.FreeCoTaskMem(data);
+            // free up the unsafe memory once the form is disposed; the collection reads the font
+            // from it until then
+            Disposed += (sender, e) => { modernFont.Dispose(); System.Runtime.InteropServices.Marshal.FreeCoTaskMem(data); };
             // https://stackoverflow.com/questions/14076978/how-to-use-custom-font-defined-in-the-fonts-directory
             labelUpdate.Font = new Font(modernFont.Families[0], 13.5f);
             labelDescription.Font = new Font(modernFont.Families[0], 10.5f);
@@ -242,11 +244,11 @@ namespace AutoUpgradeLib
         public void SetTimer(DateTime remindLater)
         {
             TimeSpan ts = remindLater - DateTime.Now;
-            // The span passes through an int. Spans above int.MaxValue ms (about 24.8 days) do not
-            // survive the cast.
+            // The timer takes at most int.MaxValue ms (about 24.8 days). A longer reminder fires
+            // then, and Start sets the timer again for the rest.
             _timer = new System.Timers.Timer
             {
-                Interval = (int)ts.TotalMilliseconds
+                Interval = Math.Min(ts.TotalMilliseconds, int.MaxValue)
             };
             // With no SynchronizingObject set, Elapsed runs on a thread-pool thread, not the UI
             // thread.
@@ -263,14 +265,12 @@ namespace AutoUpgradeLib
 
         private void button_NoUpdate_Click(object sender, EventArgs e)
         {
-            // Close raises FormClosed, whose handler calls CloseUpdateForm_EventTrigger again. A
-            // close through this button therefore triggers it twice.
+            // Close raises FormClosed, whose handler calls CloseUpdateForm_EventTrigger.
             labelUpdate.UseCompatibleTextRendering = false;
             labelDescription.UseCompatibleTextRendering = false;
             buttonNoUpdate_ok.UseCompatibleTextRendering = false;
             button_NoUpdate.UseCompatibleTextRendering = false;
 
-            AutoUpdater.CloseUpdateForm_EventTrigger();
             Close();
         }
 
@@ -281,7 +281,6 @@ namespace AutoUpgradeLib
             button_NoUpdate.UseCompatibleTextRendering = false;
             buttonNoUpdate_ok.UseCompatibleTextRendering = false;
 
-            AutoUpdater.CloseUpdateForm_EventTrigger();
             Close();
         }
 

@@ -1,7 +1,10 @@
 using System;
+using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.Net;
+using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
@@ -21,6 +24,7 @@ namespace AutoUpgradeLib.Tests
             AutoUpdater.RegistryLocation = Key;
             AutoUpdater.SetbackgroundUpdate = false;
             AutoUpdater.LetUserSelectRemindLater = false;
+            AutoUpdater.RemindLaterAt = 2;
         }
 
         public void Dispose()
@@ -105,9 +109,11 @@ namespace AutoUpgradeLib.Tests
             Assert.False(StartWithFeed("2.1.0.0"));
         }
 
+        // Thirty days is longer than one timer interval can hold.
         [Fact]
         public void NotNowStoresAReminderThatStartHonours()
         {
+            AutoUpdater.RemindLaterAt = 30;
             using (var form = new UpdateForm())
             {
                 form.Show();
@@ -118,9 +124,20 @@ namespace AutoUpgradeLib.Tests
                 Assert.Equal(0, key.GetValue("skip"));
                 DateTime remindLater = DateTime.Parse((string)key.GetValue("remindlater"),
                     CultureInfo.CreateSpecificCulture("en-US"));
-                Assert.True(remindLater > DateTime.Now.AddDays(1));
+                Assert.True(remindLater > DateTime.Now.AddDays(29));
             }
             Assert.False(StartWithFeed("2.1.0.0"));
+        }
+
+        // A dialog never shown has no installer path, so starting one would throw.
+        [Fact]
+        public void AFailedDownloadStartsNoInstaller()
+        {
+            using (var dialog = new DownloadUpdateDialog("file:///tmp/setup.msi", "2.1.0.0"))
+            {
+                typeof(DownloadUpdateDialog).GetMethod("OnDownloadComplete", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(dialog, new object[] { null, new AsyncCompletedEventArgs(new WebException("refused"), false, null) });
+            }
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using GaltaRia;
 using Xunit;
 
@@ -65,6 +66,8 @@ namespace BrinoZo.Tests
                 Assert.False(Alririo_WBA_Calibration.Calibration_WBA_HW(0.5, 0.5, ref R, ref G, ref B));
             }
             Assert.True(Alririo_WBA_Calibration.Calibration_WBA_HW(0.5, 0.5, ref R, ref G, ref B));
+            // Red was lowered on every step, from 50, and stops at 0.
+            Assert.Equal(0, R);
         }
 
         [Fact]
@@ -76,13 +79,19 @@ namespace BrinoZo.Tests
             Assert.True(Alririo_Brightness_Adjustment.Brightness_Calibration(130, 120));
         }
 
+        /// <summary>
+        /// Level 50 reads 124 and level 51 reads 145: 124 is nearer the band's centre, 130, so
+        /// the swing stops on 50.
+        /// </summary>
         [Fact]
-        public void BrightnessSwingingBetweenTwoLevelsStops()
+        public void BrightnessSwingingBetweenTwoLevelsStopsOnTheCloserOne()
         {
-            Alririo_Brightness_Adjustment.Get_Current_Brightness_Level();
-            Assert.False(Alririo_Brightness_Adjustment.Brightness_Calibration(100, 120));
-            Assert.False(Alririo_Brightness_Adjustment.Brightness_Calibration(140, 120));
-            Assert.True(Alririo_Brightness_Adjustment.Brightness_Calibration(100, 120));
+            Assert.Equal(50, Alririo_Brightness_Adjustment.Get_Current_Brightness_Level());
+            Assert.False(Alririo_Brightness_Adjustment.Brightness_Calibration(124, 120));
+            Assert.False(Alririo_Brightness_Adjustment.Brightness_Calibration(145, 120));
+            Assert.True(Alririo_Brightness_Adjustment.Brightness_Calibration(124, 120));
+            Assert.Equal(50, typeof(Alririo_Brightness_Adjustment).GetField("current_adjust_brightnees_level",
+                BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
         }
 
         [Fact]

@@ -308,6 +308,7 @@ namespace GaltaRia
                     {
                         if(!i1d3SDK.Start_Control_i1d3())
                         {
+                            i1d3SDK.i1d3Destroy();
                             return false;
                         }
                         // The threads are background threads so they do not keep the process alive
@@ -322,7 +323,10 @@ namespace GaltaRia
                         return true;
                     }
                     else
+                    {
+                        i1d3SDK.i1d3Destroy();
                         return false;
+                    }
                 }
                 else
                 {
@@ -333,14 +337,21 @@ namespace GaltaRia
             }
             else
             {
-                // Only the reading thread is stopped here; Set_RGB_Gain_Thread keeps running, but
-                // stops stepping once IsGetALSData is false.
+                // Both threads are stopped here; enabling again starts new ones.
                 if (Get_ALS_Thread != null)
                 {
                     if (Get_ALS_Thread.IsAlive)
                     {
                         Get_ALS_Thread.Abort();
                         Get_ALS_Thread = null;
+                    }
+                }
+                if (Set_RGB_Gain_Thread != null)
+                {
+                    if (Set_RGB_Gain_Thread.IsAlive)
+                    {
+                        Set_RGB_Gain_Thread.Abort();
+                        Set_RGB_Gain_Thread = null;
                     }
                 }
 

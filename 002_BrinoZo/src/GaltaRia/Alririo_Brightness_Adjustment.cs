@@ -88,6 +88,7 @@ namespace GaltaRia
         public static bool Brightness_Calibration(double measurement_Y, int brightness_target)
         {
             Current_Calibration_Count++;
+            int measured_brightness_level = current_adjust_brightnees_level;
             brightness_Max = brightness_target + brightness_tolerance + brightness_target_offset;
             brightness_Min = brightness_target - brightness_tolerance + brightness_target_offset;
 
@@ -116,14 +117,15 @@ namespace GaltaRia
                 return true;
             }
 
-            Calibrated_Brightness_Level_History[History_Index] = current_adjust_brightnees_level;
+            Calibrated_Brightness_Level_History[History_Index] = measured_brightness_level;
             Calibrated_Measurement_Y_History[History_Index] = measurement_Y;
 
-            // Slot 0 equals slot 2 when the level has returned to where it was two steps earlier;
-            // the closer of slots 0 and 1 to the target is then kept.
+            // Each slot holds a measured level and its reading. Slot 0 equals slot 2 when the level
+            // has returned to where it was two steps earlier; the level of slots 0 and 1 whose
+            // reading is closer to the band centre is then kept.
             if ((Current_Calibration_Count >= 2) & (Calibrated_Brightness_Level_History[0] == Calibrated_Brightness_Level_History[Calibrated_Brightness_Level_History.Length - 1]))
             {
-                if(Math.Abs(Calibrated_Measurement_Y_History[0] - brightness_target) > Math.Abs(Calibrated_Measurement_Y_History[1] - brightness_target))
+                if(Math.Abs(Calibrated_Measurement_Y_History[0] - (brightness_target + brightness_target_offset)) > Math.Abs(Calibrated_Measurement_Y_History[1] - (brightness_target + brightness_target_offset)))
                 {
                     current_adjust_brightnees_level = Calibrated_Brightness_Level_History[1];
                 }

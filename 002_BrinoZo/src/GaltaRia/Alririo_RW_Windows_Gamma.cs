@@ -103,7 +103,7 @@ namespace GaltaRia
         }
 
 
-        public static void Set_RGB_Gamma_Interpolation(int[,] Gray_Level_RGB, string Full_Path_Device_ID)
+        public static bool Set_RGB_Gamma_Interpolation(int[,] Gray_Level_RGB, string Full_Path_Device_ID)
         {
             int k = 0;
             int i;
@@ -172,7 +172,7 @@ namespace GaltaRia
                 Bgamma[i] = WindowsGamma_LowLimit(Bgamma[i]);
             }
 
-            AlririoMCCS_API.Alririo_Set_Windows_Gamma(Full_Path_Device_ID, Rgamma, Ggamma, Bgamma);
+            return AlririoMCCS_API.Alririo_Set_Windows_Gamma(Full_Path_Device_ID, Rgamma, Ggamma, Bgamma);
 
         }
 

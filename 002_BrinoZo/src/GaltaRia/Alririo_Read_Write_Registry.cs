@@ -59,6 +59,7 @@ namespace GaltaRia
                     Key_Run_At_StartUp.SetValue(curAssembly.GetName().Name, curAssembly.Location);
                 else
                     Key_Run_At_StartUp.DeleteValue(curAssembly.GetName().Name, false);
+                Key_Run_At_StartUp.Close();
             }
             catch
             {
@@ -151,9 +152,8 @@ namespace GaltaRia
                         }
                     }
                     TimeStamp_Key.Close();
-                    // Returns true even when the key exists but holds no TimeStamp value;
-                    // Timestamp is then left unchanged.
-                    return true;
+                    // The key exists but holds no TimeStamp value; Timestamp is left unchanged.
+                    return false;
                 }
             }
             return false;

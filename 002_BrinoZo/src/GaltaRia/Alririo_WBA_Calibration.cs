@@ -260,6 +260,11 @@ namespace GaltaRia
                 WBA_G_MCCS -= 1;
             }
 
+            // A hardware gain goes no lower than 0.
+            WBA_R_MCCS = Math.Max(WBA_R_MCCS, 0);
+            WBA_G_MCCS = Math.Max(WBA_G_MCCS, 0);
+            WBA_B_MCCS = Math.Max(WBA_B_MCCS, 0);
+
             Calibrated_R = WBA_R_MCCS;
             Calibrated_G = WBA_G_MCCS;
             Calibrated_B = WBA_B_MCCS;

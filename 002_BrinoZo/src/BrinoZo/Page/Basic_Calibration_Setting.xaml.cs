@@ -227,7 +227,7 @@ namespace BrinoZo.Page
                 TextBox_Calibration_Date1.Visibility = Visibility.Hidden;
                 TextBox_Calibration_Date2.Visibility = Visibility.Visible;
                 if (this.Resources["Last_Calibration_Date"] != null)
-                    TextBox_Calibration_Date2.Text = this.Resources["Last_Calibration_Date"].ToString() + Date;
+                    TextBox_Calibration_Date2.Text = this.Resources["Last_Calibration_Date"].ToString() + " " + Date;
                 else
                     TextBox_Calibration_Date2.Text = "Last Calibration Date: " + Date;
             }
@@ -269,6 +269,7 @@ namespace BrinoZo.Page
                         {
                             Model_Name = Alririo_ReadEDID.Get_Monitor_ModelName_List()[index],
                             Device_Name = Alririo_ReadEDID.Get_Monitor_DeviceName_List()[index],
+                            Monitor_Index = index,
                             IsCloneMode = Alririo_ReadEDID.Get_Monitor_IsClone_List()[index],
                             Clone_index = Alririo_ReadEDID.Get_Monitor_CloneIndex_List()[index],
                             FullPath_Device_ID = Alririo_ReadEDID.Get_Monitor_FullPath_DeviceID_List()[index],
@@ -445,7 +446,7 @@ namespace BrinoZo.Page
             ConceptD_Support_Monitor_List.Target_ProductID_0x0A = ConceptD_Monitor_Connected_List[Target_Calibration_Monitor_Index].ProductID_0x0A;
             ConceptD_Support_Monitor_List.Target_ProductID_0x0B = ConceptD_Monitor_Connected_List[Target_Calibration_Monitor_Index].ProductID_0x0B;
 
-            if (Init_i1D3_Status == Init_i1D3_Success)
+            if (e.Error == null && Init_i1D3_Status == Init_i1D3_Success)
             {
                 Status_Success_Hint();
             }
@@ -515,14 +516,17 @@ namespace BrinoZo.Page
             App.Current.Shutdown();
         }
 
+        // The init worker reads the chosen monitor, so it is not changed while the worker runs.
         private void button_monior1_Click(object sender, RoutedEventArgs e)
         {
-            press_monitor1();
+            if (this.background_Init_XRite.IsBusy != true)
+                press_monitor1();
         }
 
         private void button_monior2_Click(object sender, RoutedEventArgs e)
         {
-            press_monitor2();
+            if (this.background_Init_XRite.IsBusy != true)
+                press_monitor2();
         }
 
         private void EnterToBasicPage_Navigated(object sender, NavigationEventArgs e)

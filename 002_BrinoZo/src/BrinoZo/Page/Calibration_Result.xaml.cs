@@ -280,9 +280,9 @@ namespace BrinoZo.Page
 
             int[] AA = { 0, 0, 0 };
 
-            // Segments join consecutive rows i and i+1, so the data must hold at least three rows
+            // Segments join consecutive rows i and i+1, so the data must hold at least two rows
             // for the loop to run.
-            for (int i = 0; (i < CIE1931_Data.GetLength(0) - 2); i++)
+            for (int i = 0; (i < CIE1931_Data.GetLength(0) - 1); i++)
             {
                 RG_LineX = new Line();
                 RG_LineX.StrokeThickness = 3;
@@ -307,6 +307,7 @@ namespace BrinoZo.Page
             RG_LineX.Y1 = Canvas_CIE_xy.Height - (CIE1931_Data[0, 1]) * Canvas_CIE_xy.Height;
             RG_LineX.X2 = (CIE1931_Data[(CIE1931_Data.GetLength(0) - 1), 0]) * (Canvas_CIE_xy.Width);
             RG_LineX.Y2 = Canvas_CIE_xy.Height - (CIE1931_Data[CIE1931_Data.GetLength(0) - 1, 1]) * Canvas_CIE_xy.Height;
+            Target_Canvas.Children.Add(RG_LineX);
 
         }
 

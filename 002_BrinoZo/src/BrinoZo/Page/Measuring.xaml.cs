@@ -703,7 +703,8 @@ namespace BrinoZo.Page
             }
 
             //(3)Apply setting to monitor
-            if (ConceptD_Support_Monitor_List.Target_Model.Contains("CM") || ConceptD_Support_Monitor_List.Target_Model.Contains("CP") || ConceptD_Support_Monitor_List.Target_Model.Contains("PE"))
+            if ((string.Compare(ConceptD_Support_Monitor_List.Target_Model, "CP7271K P", true) != 0) &&
+                (ConceptD_Support_Monitor_List.Target_Model.Contains("CM") || ConceptD_Support_Monitor_List.Target_Model.Contains("CP") || ConceptD_Support_Monitor_List.Target_Model.Contains("PE")))
             {
                 //(3) Switch calibration mode for each new model : standard / advanced
                 if (ConceptD_Support_Monitor_List.Target_Calibration_Mode == Alririo_Global_Parameters.STANDARD_CALIBRATION_MODE_INDEX)
@@ -943,9 +944,9 @@ namespace BrinoZo.Page
         #region Background worker completed
         private void background_Measure_WorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // A cancelled run covers any measurement failure and the gamut rejection. Both show
-            // the no-calibrator overlay.
-            if (!e.Cancelled)
+            // A cancelled run covers any measurement failure and the gamut rejection; a failed run
+            // threw in the worker. All show the no-calibrator overlay.
+            if (!e.Cancelled && e.Error == null)
             {
                 dispatcherTimer.Stop();
                 current_progress = 100;
@@ -981,6 +982,12 @@ namespace BrinoZo.Page
 
                 //stop timer
                 dispatcherTimer.Stop();
+
+                Form.button_SystemSetting.IsEnabled = true;
+                Form.button_min_app.IsEnabled = true;
+                Form.button_SystemSetting.Opacity = Alririo_Global_Parameters.NORMAL_BUTTON_OPACITY;
+                Form.button_min_app.Opacity = Alririo_Global_Parameters.NORMAL_BUTTON_OPACITY;
+                System.Windows.Application.Current.MainWindow.Topmost = false;
             }
         }
 

@@ -228,9 +228,10 @@ namespace RalsaLin.Xrite_API
         [DllImport("i1d3SDK.dll", EntryPoint = "i1d3GetDeviceHandle", CallingConvention = CallingConvention.Cdecl)]
         public static extern int i1d3GetDeviceHandle(uint whichDevice, ref System.IntPtr devHndl);
 
-        // Get device serial number
+        // Get device serial number: SN is the caller's buffer, which the native call fills with a
+        // zero-terminated string
         [DllImport("i1d3SDK.dll", EntryPoint = "i1d3GetSerialNumber", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int i1d3GetSerialNumber(System.IntPtr devHndl, ref char SN);
+        public static extern int i1d3GetSerialNumber(System.IntPtr devHndl, byte[] SN);
 
         [DllImport("i1d3SDK.dll", EntryPoint = "i1d3DeviceOpen", CallingConvention = CallingConvention.Cdecl)]
         public static extern int i1d3DeviceOpen(System.IntPtr devHndl);
@@ -359,8 +360,9 @@ namespace RalsaLin.Xrite_API
                 EDR_Path = EDR_Path_White_LED;
             }
 
-            // ASCII encoding turns any non-ASCII character in the path into '?'.
-            byte[] EDR_path_byte = System.Text.Encoding.ASCII.GetBytes(EDR_Path);
+            // ASCII encoding turns any non-ASCII character in the path into '?'. The native call
+            // reads a zero-terminated string.
+            byte[] EDR_path_byte = System.Text.Encoding.ASCII.GetBytes(EDR_Path + "\0");
             Alririo_i1d3_SDK_status = i1d3SetCalibrationFromFile(Alririo_i1d3Handle, EDR_path_byte);
 
             if (Alririo_i1d3_SDK_status == 0) return true;
